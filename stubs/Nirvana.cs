@@ -21,7 +21,7 @@ namespace GarnoNia.Nirvana
 
     public void Initialize()
     {
-      var lines = File.ReadAllLines(realm).Select(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries)).Where(w => w.Length > 0);
+      var lines = File.ReadAllLines(realm).Select(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries)).Where(w => w.Length > 0).ToArray();
       DataGroups.Root = new DataGroup(DataGroups, lines.First());
       DataGroups.Root.Children.AddRange(lines.Skip(1).Select(w => new DataGroup(DataGroups, w)));
     }
