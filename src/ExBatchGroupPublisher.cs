@@ -60,7 +60,7 @@ namespace GarnoNia.Nirvana.Samples
           i++;
           // Sending runs before the Enter key is read, so the first batch goes out immediately.
           batch.Execute(true);
-        } while(!Console.ReadLine().Equals("q"));
+        } while(!(Console.ReadLine() ?? "q").Equals("q"));
       }
       else
       {
@@ -77,7 +77,7 @@ namespace GarnoNia.Nirvana.Samples
           }
           i++;
           batch.Execute(true);
-        } while(!Console.ReadLine().Equals("q"));
+        } while(!(Console.ReadLine() ?? "q").Equals("q"));
       }
 
       s.Dispose();
