@@ -32,7 +32,6 @@ namespace GarnoNia.Nirvana.Samples
       Console.WriteLine("Initialized...");
 
       var root = s.DataGroups.Root;
-      var groupSS = s.DataGroups;
       var children = root.Children.ToArray();
       var groupNames = (from d in children select d.Name).ToArray();
 
@@ -49,7 +48,7 @@ namespace GarnoNia.Nirvana.Samples
 
       if(broadcastToAll)
       {
-        var batch = groupSS.CreateBatch(groupNames);
+        var batch = s.DataGroups.CreateBatch(groupNames);
 
         int i = 0;
         do
@@ -65,7 +64,7 @@ namespace GarnoNia.Nirvana.Samples
       else
       {
         // Null gives no default groups, so each Send names its target group.
-        var batch = groupSS.CreateBatch(null);
+        var batch = s.DataGroups.CreateBatch(null);
         int i = 0;
         do
         {
